@@ -17,7 +17,7 @@ public class CompleteGame : MonoBehaviour
 
     [SerializeField] private GameObject EndingCredit;
     public static fsSerializer serializer = new fsSerializer();
-    private string databaseURL = "https://game-progress.example";
+    private string databaseURL = "https://game-records.example";
     public void CheckRPCurrency()
     {
         audioManager = FindObjectOfType<AudioManager>();

@@ -23,13 +23,14 @@ public class EndOfDay : MonoBehaviour
 
     public static fsSerializer serializer = new fsSerializer();
     private string AuthKey = "YOUR_API_KEY";
-    private string databaseURL = "https://game-database.example";
+    private string databaseURL = "https://game-records.example";
 
     void Start(){
         DisplayDayInfo();
     }
 
     public void NextDay(){
+        SaveProgress();
     }
 
     private void SaveCoins()
