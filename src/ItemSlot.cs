@@ -222,8 +222,8 @@ public class ItemSlot : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Removes one unit from the selected slot; at zero it clears the slot and reopens inventory
-    /// capacity.
+    /// Removes one unit from the selected slot through ClearSlot, which also clears the
+    /// inventory-full flag and its warning, and empties the slot at zero.
     /// </summary>
     public void DropItem()
     {
@@ -232,16 +232,7 @@ public class ItemSlot : MonoBehaviour, IPointerClickHandler
         Debug.Log("Dropping " + itemName);
 
         // Mengurangi jumlah item di slot
-        quantity--;
-        quantityText.text = quantity.ToString();
-
-        // Jika quantity menjadi 0, bersihkan slot
-        if (quantity <= 0)
-        {
-            ClearSlot();
-            inventoryManager.fullCapacity = false;
-            fullCapacity.gameObject.SetActive(false);
-        }
+        ClearSlot();
     }
     /// <summary>
     /// Takes one unit off and, when the count reaches zero, resets the slot's data and UI to empty.
@@ -323,8 +314,8 @@ public class ItemSlot : MonoBehaviour, IPointerClickHandler
         }
     }
     /// <summary>
-    /// Same per-unit removal as DropItem, but it resets the slot itself and looks up the inventory
-    /// manager on each call.
+    /// Same per-unit removal as DropItem, but done here instead of in ClearSlot, and it clears the
+    /// inventory-full flag only when the slot empties.
     /// </summary>
     public void DeleteItem()
     {

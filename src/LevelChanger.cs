@@ -26,10 +26,11 @@ public class LevelChanger : MonoBehaviour
     {
         // Start animation
         animator.SetTrigger("FadeOut");
+        StartCoroutine(LoadLevelAfterDelay(levelIndex));
     }
 
     /// <summary>
-    /// Unlike FadeToLevel, this both fades and loads the scene, after a 1.8 second wait.
+    /// Same as FadeToLevel: it fades and then loads the scene, after a 1.8 second wait.
     /// </summary>
     public void FadeBack(int levelIndex)
     {

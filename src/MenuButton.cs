@@ -53,6 +53,7 @@ public class MenuButton : MonoBehaviour
 
     public void Retry()
     {
+        audiomanager.PlayClickSound(audiomanager.Click);
     }
 
     public void SetQuality(int qualityIndex)

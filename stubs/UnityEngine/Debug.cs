@@ -28,7 +28,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Stand-in only: prints the count of the lines collapsed into the last one.</summary>
+        /// <summary>Stand-in only: prints the count of the lines collapsed into the last one, and starts afresh.</summary>
         public static void Flush()
         {
             lock (typeof(Debug))
@@ -36,13 +36,8 @@ namespace UnityEngine
                 if (repeats > 0)
                     Console.WriteLine($"  (repeated {repeats} more time{(repeats == 1 ? "" : "s")})");
                 repeats = 0;
+                last = null;
             }
-        }
-
-        internal static void Forget()
-        {
-            Flush();
-            last = null;
         }
     }
 }

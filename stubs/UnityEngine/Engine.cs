@@ -128,7 +128,7 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             QualitySettings.SetQualityLevel(0);
             RenderSettings.ambientLight = default;
-            Debug.Forget();
+            Debug.Flush();
         }
 
         private static List<MonoBehaviour> Running() =>
