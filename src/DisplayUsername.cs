@@ -41,6 +41,7 @@ public class DisplayUsername : MonoBehaviour
         GetDash();
         GetStamina();
         GetCoinLvl();
+        GetQuality();
     }
 
     private void GetUsername()
