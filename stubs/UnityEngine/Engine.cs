@@ -50,7 +50,7 @@ namespace UnityEngine
         public static void LoadScene(int buildIndex)
         {
             SynchronizationContext.SetSynchronizationContext(context);
-            foreach (GameObject go in objects)
+            foreach (GameObject go in objects.ToList())
                 MarkDestroyed(go);
             objects.Clear();
             coroutines.Clear();
@@ -112,7 +112,7 @@ namespace UnityEngine
         /// <summary>Forgets the scene, time, input, settings and stored preferences (they are read again).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects)
+            foreach (GameObject go in objects.ToList())
                 MarkDestroyed(go);
             objects.Clear();
             coroutines.Clear();

@@ -46,8 +46,9 @@ namespace UnityEngine
             Instantiate(original, position, rotation, null);
 
         /// <summary>
-        /// Clones the original's object tree with its components and their public and [SerializeField]
-        /// fields; references inside the tree point at the copies. The copy is placed at the given
+        /// Clones the original's object tree with its components and their serialized fields (public or
+        /// [SerializeField] in scripts, all in the engine's own components); references inside the tree
+        /// point at the copies. The copy is placed at the given
         /// position and rotation under the given parent, and comes to life at once.
         /// </summary>
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
@@ -88,7 +89,7 @@ namespace UnityEngine
                 ((Behaviour)to).enabledSelf = b.enabledSelf;
             for (Type type = from.GetType(); type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component); type = type.BaseType)
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (field.IsPublic || field.IsDefined(typeof(SerializeField)))
+                    if (field.IsPublic || field.IsDefined(typeof(SerializeField)) || type.Assembly == typeof(Object).Assembly)
                         field.SetValue(to, CopyValue(field.GetValue(from), map));
         }
 
