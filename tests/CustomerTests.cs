@@ -109,7 +109,11 @@ public class CustomerTests
     public void RejectingCountsAFailureResetsTheTimerAndFreesTheCounter()
     {
         using var play = Serve();
-        play.Do("click Accept", "wait 2", "click Reject");
+        play.Do("click Accept", "wait 2");
+        CircularTimer timer = Play.The<CircularTimer>();
+        Assert.InRange(timer.time, 50f, 59f);
+        Assert.Equal(Mathf.FloorToInt(timer.time).ToString(), timer.GetComponentInChildren<TMPro.TMP_Text>().text);
+        play.Do("click Reject");
         Assert.Equal(1, PlayerPrefs.GetInt("user_failedOrder"));
         Assert.InRange(Play.The<CircularTimer>().time, 60.8f, 61f);
         string first = Play.Text("DialogueText");

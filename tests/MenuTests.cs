@@ -7,14 +7,15 @@ using Xunit;
 
 public class MenuTests
 {
-    private const string NotDuplicate = @"{""String"": {""user_username"": ""ana"", ""user_usernameDuplicate"": ""false""}}";
+    private static string SignedIn(string duplicate) =>
+        $@"{{""String"": {{""user_localId"": ""uid1"", ""user_idToken"": ""t"", ""user_username"": ""ana"", ""user_usernameDuplicate"": ""{duplicate}""}}}}";
 
     private static int Scene => SceneManager.GetActiveScene().buildIndex;
 
     [Fact]
     public void PlayFadesOutAndOpensTheGame()
     {
-        using var play = new Play(0, null, NotDuplicate);
+        using var play = new Play(0, prefs: SignedIn("false"));
         play.Do("wait 0.2", "click Play", "wait 1.6");
         Assert.Contains("FadeOut", Play.Get<Animator>("LevelChanger").triggers);
         Assert.Equal(0, Scene);
@@ -25,13 +26,11 @@ public class MenuTests
     [Fact]
     public void PlayAndSaveAndPlayAreWiredOnlyWhenTheirConditionsHold()
     {
-        using (var play = new Play(0, null, @"{""String"": {""user_username"": ""ana"", ""user_usernameDuplicate"": ""true""}}"))
-        {
-            play.Do("wait 0.2", "click Play", "type Username ana", "wait 0.2", "click Save & Play", "wait 2");
-            Assert.Equal(0, Scene);
-            play.Do("set Character 3", "wait 0.2", "click Save & Play", "wait 2");
-            Assert.Equal(1, Scene);
-        }
+        using var play = new Play(0, prefs: SignedIn("true"));
+        play.Do("wait 0.2", "click Play", "type Username ana", "wait 0.2", "click Save & Play", "wait 2");
+        Assert.Equal(0, Scene);
+        play.Do("set Character 3", "wait 0.2", "click Save & Play", "wait 2");
+        Assert.Equal(1, Scene);
     }
 
     [Fact]

@@ -243,7 +243,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Unity's main-thread context: work posted from other threads (an awaited HTTP reply) runs
-        /// in the next frame. A frame with operations in flight and nothing posted waits for them.
+        /// in the next frame, which waits for the operations in flight, so a reply comes in the frame
+        /// after its request.
         /// </summary>
         private sealed class MainThreadContext : SynchronizationContext
         {
@@ -271,26 +272,32 @@ namespace UnityEngine
                 }
             }
 
+            /// <summary>Runs what was posted, waiting (up to 10 s) until no operation is in flight.</summary>
             public void RunPending()
             {
-                (SendOrPostCallback, object)[] work;
-                lock (queue)
+                DateTime limit = DateTime.UtcNow.AddSeconds(10);
+                while (true)
                 {
-                    DateTime limit = DateTime.UtcNow.AddSeconds(10);
-                    while (queue.Count == 0 && inFlight > 0 && DateTime.UtcNow < limit)
-                        Monitor.Wait(queue, TimeSpan.FromMilliseconds(100));
-                    work = queue.ToArray();
-                    queue.Clear();
-                }
-                foreach (var (callback, state) in work)
-                {
-                    try
+                    (SendOrPostCallback, object)[] work;
+                    lock (queue)
                     {
-                        callback(state);
+                        while (queue.Count == 0 && inFlight > 0 && DateTime.UtcNow < limit)
+                            Monitor.Wait(queue, TimeSpan.FromMilliseconds(100));
+                        work = queue.ToArray();
+                        queue.Clear();
                     }
-                    catch (Exception e)
+                    if (work.Length == 0)
+                        return;
+                    foreach (var (callback, state) in work)
                     {
-                        LogException(e);
+                        try
+                        {
+                            callback(state);
+                        }
+                        catch (Exception e)
+                        {
+                            LogException(e);
+                        }
                     }
                 }
             }
