@@ -44,19 +44,19 @@ public class LoadTests
         Assert.Contains("Failed to get Coins", play.Output);
     }
 
-    [Theory]
-    [InlineData("{}")]
-    [InlineData("day 0")]
-    [InlineData("character 9")]
-    public void NoRecordABadDayOrACharacterOutOfRangeReloadsTheGame(string database)
+    [Fact]
+    public void NoRecordABadDayOrACharacterOutOfRangeReloadsTheGame()
     {
-        using var play = new Play(1, database == "{}" ? database : database == "day 0" ? Record(day: "0") : Record(character: "9"));
-        GameObject before = Play.Object("Coins");
-        play.Settle();
-        Assert.True(before == null);
-        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-        if (database != "character 9")
-            Assert.Equal(1, PlayerPrefs.GetInt("user_day"));
+        foreach (string database in new[] { "{}", Record(day: "0"), Record(character: "9") })
+        {
+            using var play = new Play(1, database);
+            GameObject before = Play.Object("Coins");
+            play.Settle();
+            Assert.True(before == null);
+            Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+            if (!database.Contains(@"""9"""))
+                Assert.Equal(1, PlayerPrefs.GetInt("user_day"));
+        }
     }
 
     [Fact]

@@ -61,8 +61,6 @@ public sealed class Play : IDisposable
         server.StandardOutput.ReadLine();
     }
 
-    public void StopServer() => server?.Kill();
-
     public void Do(params string[] actions)
     {
         foreach (string action in actions)
@@ -86,7 +84,7 @@ public sealed class Play : IDisposable
     public void Dispose()
     {
         Console.SetOut(realConsole);
-        StopServer();
+        server?.Kill();
         server?.WaitForExit();
         Engine.Reset();
         Directory.Delete(folder, true);

@@ -22,6 +22,9 @@ namespace Proyecto26
         {
             StatusCode = statusCode;
         }
+
+        /// <summary>The type and message alone, so a logged error stays one line.</summary>
+        public override string ToString() => $"{GetType().Name}: {Message}";
     }
 
     public static class RestClient
