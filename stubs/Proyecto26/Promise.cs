@@ -1,7 +1,6 @@
 // Stand-in for the promise types Proyecto26's RestClient returns (IPromise, IPromise<T>).
 using System;
 using System.Collections.Generic;
-using System.Threading;
 
 namespace Proyecto26
 {
@@ -14,12 +13,6 @@ namespace Proyecto26
     {
         IPromise Then(Action<T> onResolved);
         IPromise Catch(Action<Exception> onRejected);
-    }
-
-    /// <summary>True while a handler attached to an already settled promise runs (one flag for all T).</summary>
-    internal static class LateAttach
-    {
-        [ThreadStatic] internal static bool Running;
     }
 
     /// <summary>
@@ -87,11 +80,7 @@ namespace Proyecto26
                     return;
                 }
             }
-            // Already settled: run now. The caller may still chain a Catch after this call returns.
-            bool outer = LateAttach.Running;
-            LateAttach.Running = true;
-            try { handler(); }
-            finally { LateAttach.Running = outer; }
+            handler();
         }
 
         private void Settle(bool isRejected, T result, Exception exception)
@@ -110,20 +99,7 @@ namespace Proyecto26
             foreach (Action handler in toRun)
                 handler();
             if (isRejected && toRun.Count == 0)
-                CheckUnhandled();
-        }
-
-        private void CheckUnhandled()
-        {
-            if (!LateAttach.Running)
-            {
                 ReportIfUnhandled();
-                return;
-            }
-            // Rejected inside a Then/Catch attached to a settled promise: give the caller time to chain.
-            SynchronizationContext context = SynchronizationContext.Current;
-            if (context != null) context.Post(_ => ReportIfUnhandled(), null);
-            else ThreadPool.QueueUserWorkItem(_ => ReportIfUnhandled());
         }
 
         private void ReportIfUnhandled()
