@@ -8,12 +8,18 @@ public class GameInput : MonoBehaviour
 
     private void Awake()
     {
-        // Ownership and enabling happen here and nothing disables the actions afterward, so
-        // Interact keeps firing into this handler for the object's lifetime.
+        // Ownership and enabling happen here; OnDestroy disables the actions again, so Interact
+        // fires into this handler for the object's lifetime only.
         playerInputActions = new PlayerInputActions();
         playerInputActions.Player.Enable();
 
         playerInputActions.Player.Interact.performed += Interact_performed;
+    }
+
+    private void OnDestroy()
+    {
+        playerInputActions.Player.Interact.performed -= Interact_performed;
+        playerInputActions.Player.Disable();
     }
 
     private void Interact_performed(UnityEngine.InputSystem.InputAction.CallbackContext obj)

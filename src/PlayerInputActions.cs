@@ -36,5 +36,11 @@ public class PlayerInputActions
             Interact.Enable();
             Move.Enable();
         }
+
+        public void Disable()
+        {
+            Interact.Disable();
+            Move.Disable();
+        }
     }
 }

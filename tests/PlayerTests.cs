@@ -18,6 +18,11 @@ public class PlayerTests
         play.Do("key A");
         Assert.Equal(new Vector2(-1, 0), Play.The<GameInput>().GetMovementVectorNormalized());
         Assert.Equal(1, raised);
+        // Once the scene is reloaded, only the new GameInput raises the event.
+        play.Do("click Restart", "wait 1.5");
+        Play.The<GameInput>().OnInteractAction += (sender, e) => raised += 10;
+        play.Do("key E");
+        Assert.Equal(11, raised);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player's own loop (not Unity API): scenes registered by build index, the
-// messages Awake, OnEnable, Start and Update found by name, coroutines, deferred destruction and scene
-// loads, and a main-thread SynchronizationContext whose callbacks run during the frames.
+// messages Awake, OnEnable, Start, Update and OnDestroy found by name, coroutines, deferred destruction
+// and scene loads, and a main-thread SynchronizationContext whose callbacks run during the frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -238,7 +238,11 @@ namespace UnityEngine
             objects.Remove(go);
             go.destroyed = true;
             foreach (Component component in go.components)
+            {
+                if (component.awoken)
+                    Send(component, "OnDestroy");
                 component.destroyed = true;
+            }
         }
 
         /// <summary>
