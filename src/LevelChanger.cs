@@ -62,8 +62,8 @@ public class LevelChanger : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Runs every frame, so each time a condition holds another listener is added to the same
-        // button.
+        // Runs every frame, so each time a condition holds the button's listener is set again; the
+        // old one is removed first, so a click fades once.
         string username = PlayerPrefs.GetString("user_username");
         string refreshUser = PlayerPrefs.GetString("user_needRefresh");
         string usernameDuplicate = PlayerPrefs.GetString("user_usernameDuplicate");
@@ -72,6 +72,7 @@ public class LevelChanger : MonoBehaviour
         Debug.Log("user_username: " + username);
         // Play is wired only for a stored username that is flagged as not duplicate.
         if (username != "" && usernameDuplicate == "false") {
+            playButton.onClick.RemoveAllListeners();
             playButton.onClick.AddListener(() =>
             {
                 FadeToLevel(1);
@@ -80,7 +81,8 @@ public class LevelChanger : MonoBehaviour
             
         }
 
-        if (Username.text.Trim() != "" && firebaseController.characterSelected > 0 && username != "true"){
+        if (Username.text.Trim() != "" && firebaseController.characterSelected > 0 && usernameDuplicate != "true"){
+            savePlayButton.onClick.RemoveAllListeners();
             savePlayButton.onClick.AddListener(() =>
             {
                 FadeToLevel(1);

@@ -17,7 +17,7 @@ public class MenuTests
     {
         using var play = new Play(0, prefs: SignedIn("false"));
         play.Do("wait 0.2", "click Play", "wait 1.6");
-        Assert.Contains("FadeOut", Play.Get<Animator>("LevelChanger").triggers);
+        Assert.Equal(new[] { "FadeOut" }, Play.Get<Animator>("LevelChanger").triggers);
         Assert.Equal(0, Scene);
         play.Do("wait 0.3");
         Assert.Equal(1, Scene);
@@ -26,10 +26,17 @@ public class MenuTests
     [Fact]
     public void PlayAndSaveAndPlayAreWiredOnlyWhenTheirConditionsHold()
     {
-        using var play = new Play(0, prefs: SignedIn("true"));
-        play.Do("wait 0.2", "click Play", "type Username ana", "wait 0.2", "click Save & Play", "wait 2");
+        using (var duplicate = new Play(0, prefs: SignedIn("true")))
+        {
+            duplicate.Do("wait 0.2", "click Play", "type Username ana", "set Character 3", "wait 0.2", "click Save & Play", "wait 2");
+            Assert.Equal(0, Scene);
+        }
+        using var play = new Play(0, prefs: SignedIn(""));
+        play.Do("type Username bob", "wait 0.2", "click Save & Play", "wait 2");
         Assert.Equal(0, Scene);
-        play.Do("set Character 3", "wait 0.2", "click Save & Play", "wait 2");
+        play.Do("set Character 3", "wait 0.2", "click Save & Play");
+        Assert.Equal(new[] { "FadeOut" }, Play.Get<Animator>("LevelChanger").triggers);
+        play.Do("wait 2");
         Assert.Equal(1, Scene);
     }
 
