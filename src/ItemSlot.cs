@@ -150,8 +150,8 @@ public class ItemSlot : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Buys one unit: selects the slot, parses the on-screen coin total, deducts the cost, then
-    /// hands off to Item.AddtoInventory.
+    /// Buys one unit: selects the slot, parses the on-screen coin total, hands off to
+    /// Item.AddtoInventory, then deducts the cost once the item has found a place.
     /// </summary>
     public void OnRightClick(){
         Debug.Log("Right click on " + itemName);
@@ -183,7 +183,12 @@ public class ItemSlot : MonoBehaviour, IPointerClickHandler
                     Debug.LogWarning("InventoryManager could not be found. Ensure it is attached to the correct GameObject.");
                 }
                 // The purchase needs both enough coins and a not-full inventory; equal coins and
-                // cost is enough.
+                // cost is enough. The item is placed before paying, so a purchase that finds no free
+                // slot sets the full flag and is refused below without taking coins.
+                if (currentCoins >= costToBuy && inventoryManager.fullCapacity == false)
+                {
+                    item.AddtoInventory();
+                }
                 if (currentCoins >= costToBuy && inventoryManager.fullCapacity == false)
                 {   
                     currentCoins -= costToBuy;
@@ -210,8 +215,8 @@ public class ItemSlot : MonoBehaviour, IPointerClickHandler
                     audioManager.PlayBuySound(audioManager.NotBuy);
                     return;
                 }
-                // Reached only after coins were deducted; every failure path above returns first.
-                item.AddtoInventory();
+                // Reached only after the item was placed and coins were deducted; every failure
+                // path above returns first.
                 Debug.Log("Added " + itemName + " to inventory.");
             }
             else

@@ -40,7 +40,7 @@ public class InventoryTests
             play.Do("rclick Shop Paracetamol");
         Assert.True(Play.The<InventoryManager>().fullCapacity);
         Assert.True(Play.Shown("FullWarning"));
-        Assert.Equal("480", Play.Text("Coins"));
+        Assert.Equal("500", Play.Text("Coins"));
         Assert.All(Play.The<InventoryManager>().itemSlot, slot => Assert.Equal("Paracetamol", slot.itemName));
     }
 
