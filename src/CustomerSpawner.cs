@@ -73,17 +73,17 @@ public class CustomerSpawner : MonoBehaviour
                 customerMovement.destinationPoint = endPoint;
             }
 
-            StartCoroutine(DestroyCustomerAfterDelay(5f));
+            StartCoroutine(DestroyCustomerAfterDelay(currentCustomerInstance, 5f));
         }
     }
 
-    private IEnumerator DestroyCustomerAfterDelay(float delay)
+    private IEnumerator DestroyCustomerAfterDelay(GameObject customer, float delay)
     {
         yield return new WaitForSeconds(delay);
 
-        if (currentCustomerInstance != null)
+        if (customer != null)
         {
-            Destroy(currentCustomerInstance);
+            Destroy(customer);
             currentCustomerInstance = null;
 
             // Clearing the flag lets Update count down to the next spawn again.

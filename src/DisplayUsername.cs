@@ -57,9 +57,8 @@ public class DisplayUsername : MonoBehaviour
                 fsData data = fsJsonParser.Parse(response.Text);
                 User user = null;
                 serializer.TryDeserialize(data, ref user);
-                // This reads user.username without a null test, so an empty or unparsable reply
-                // throws inside the callback, and no Catch is attached here.
-                if (user.username != "") 
+                // An empty or unparsable reply leaves user null, and then the label stays as it is.
+                if (user != null && user.username != "") 
                 {
                     string username = user.username;
                     playerName.text = "Username: " + username;
