@@ -30,7 +30,7 @@ public class CompleteGame : MonoBehaviour
         }
         else{
             shortRP.SetActive(false);
-            rpText.text = (currentRP-1000).ToString("N0");
+            rpText.text = (currentRP-1000).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
             audioManager.PlayCorrectSound(audioManager.Correct);
             EndingCredit.SetActive(true);
             SaveComplete();

@@ -28,7 +28,7 @@ public class Converter : MonoBehaviour
         {
             // Rounded down: at 0.1, 125 coins preview as 12 RP.
             int rpAmount = Mathf.FloorToInt(coins * conversionRate);
-            rpAmountText.text = rpAmount.ToString("N0");
+            rpAmountText.text = rpAmount.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {
@@ -68,8 +68,8 @@ public class Converter : MonoBehaviour
 
             
             // Update the text fields
-            coinText.text = currentCoins.ToString("N0");
-            rpText.text = currentRP.ToString("N0");
+            coinText.text = currentCoins.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+            rpText.text = currentRP.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
 
             loggerResult.text = "Log: Coins converted successfully!";
             loggerResult.gameObject.SetActive(true);

@@ -385,7 +385,7 @@ public class CustomerPrescription : MonoBehaviour
             // int.Parse throws unless the text is a whole number once commas are removed.
             int coinTextCount = int.Parse(System.Text.RegularExpressions.Regex.Replace(coinText.text, ",", ""));
             coinTextCount = coinTextCount + dialogueDataList[randomIndex].coinToReward + (coinUpgradeLevel * 20); 
-            coinText.text = coinTextCount.ToString("N0");
+            coinText.text = coinTextCount.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
 
             if(floatingTextCoins != null){
                 showFloatingCoins();

@@ -204,7 +204,7 @@ public class DisplayUsername : MonoBehaviour
                     // The display and both stored values are 500 above the saved amount, so a
                     // stored 120 shows as 620.
                     int coins = int.Parse(user.coins)+500;
-                    playerCoins.text = coins.ToString("N0");
+                    playerCoins.text = coins.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
                     PlayerPrefs.SetInt("user_coins", coins);
                     // The two keys start equal. Other code can then change user_coins while
                     // user_coinsStatic keeps the loaded amount.
@@ -238,7 +238,7 @@ public class DisplayUsername : MonoBehaviour
                 if (user != null)
                 {
                     int reputation = int.Parse(user.reputation);
-                    playerReps.text = reputation.ToString("N0");
+                    playerReps.text = reputation.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
                     PlayerPrefs.SetInt("user_reputationStatic", reputation);
                 }
                 else

@@ -192,7 +192,7 @@ public class ItemSlot : MonoBehaviour, IPointerClickHandler
                 if (currentCoins >= costToBuy && inventoryManager.fullCapacity == false)
                 {   
                     currentCoins -= costToBuy;
-                    coins.text = currentCoins.ToString("N0");
+                    coins.text = currentCoins.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
                     Debug.Log("Coins: " + currentCoins);
                     audioManager.PlayBuySound(audioManager.Buy);
                     fullCapacity.gameObject.SetActive(false);

@@ -70,13 +70,14 @@ public class CustomerTests
     [Fact]
     public void GivingTheNeededMedicinesPaysAndSendsTheCustomerAway()
     {
-        using var play = Serve();
-        play.Settle();
+        // Over a thousand coins on a device whose culture groups digits with dots.
+        using var play = new Play(1, Play.Record.Replace(@"""120""", @"""700"""), culture: "de-DE");
+        play.Do("wait 8", "move Player 0 0 2", "key E");
         play.Do("click Accept");
         DialogueData order = Current;
         string[] needed = order.medicineNameNeeded.Split(", ");
         Buy(play, needed);
-        int coins = int.Parse(Play.Text("Coins"));
+        int coins = int.Parse(Play.Text("Coins").Replace(",", ""));
         play.Do("wait 1", "click Show Order", "click Give Order");
         Assert.Equal(coins + order.coinToReward + 20, int.Parse(Play.Text("Coins").Replace(",", "")));
         Assert.Contains("Sound: Correct", play.Output);

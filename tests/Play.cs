@@ -27,11 +27,14 @@ public sealed class Play : IDisposable
     public string DatabaseFile => Path.Combine(folder, "database.json");
     public string PrefsFile => Path.Combine(folder, "PlayerPrefs.json");
 
-    /// <summary>Signs the player in as the sign-in service would and loads the scene; database null: no server.</summary>
-    public Play(int scene, string database = Record, string prefs = null)
+    /// <summary>
+    /// Signs the player in as the sign-in service would and loads the scene; database null: no server;
+    /// culture: the device's ("" invariant).
+    /// </summary>
+    public Play(int scene, string database = Record, string prefs = null, string culture = "")
     {
         Directory.CreateDirectory(folder);
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo(culture);
         File.WriteAllText(PrefsFile, prefs ?? @"{""String"": {""user_localId"": ""uid1"", ""user_idToken"": ""t"", ""user_username"": ""ana""}}");
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", PrefsFile);
         int port = FreePort();

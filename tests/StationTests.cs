@@ -32,13 +32,16 @@ public class StationTests
     [Fact]
     public void ConvertingTurnsCoinsIntoATenthInRP()
     {
-        using var play = new Play(1);
+        using var play = new Play(1, Play.Record.Replace(@"""120""", @"""11000"""), culture: "de-DE");
         play.Settle();
         play.Do("move Player -16 0 0", "key E", "type CoinInput 125");
         Assert.Equal("12", Play.Text("RPPreview"));
         play.Do("click Convert");
-        Assert.Equal(("495", "52", "Log: Coins converted successfully!"), (Play.Text("Coins"), Play.Text("RP"), Play.Text("ConverterLog")));
+        Assert.Equal(("11,375", "52", "Log: Coins converted successfully!"), (Play.Text("Coins"), Play.Text("RP"), Play.Text("ConverterLog")));
         Assert.Contains("Sound: Correct", play.Output);
+        // Totals of a thousand or more read back the same whatever the device's culture.
+        play.Do("type CoinInput 10000", "click Convert");
+        Assert.Equal(("1,375", "1,052"), (Play.Text("Coins"), Play.Text("RP")));
     }
 
     [Fact]
@@ -59,10 +62,10 @@ public class StationTests
     [Fact]
     public void CompletingTheGameSpendsAThousandRPShowsTheCreditsAndSavesIt()
     {
-        using var play = new Play(1, Play.Record.Replace(@"""40""", @"""1250"""));
+        using var play = new Play(1, Play.Record.Replace(@"""40""", @"""2250"""), culture: "de-DE");
         play.Settle();
         play.Do("move Player 0 0 29", "key E", "click Complete Game", "wait 0.5");
-        Assert.Equal("250", Play.Text("RP"));
+        Assert.Equal("1,250", Play.Text("RP"));
         Assert.Equal(("You have completed the game in Day#3", "Dear Player ana,"), (Play.Text("ThanksDay"), Play.Text("ThanksName")));
         Assert.Equal("true", (string)play.Database["uid1"]["complete"]);
         Assert.Equal("true", PlayerPrefs.GetString("user_complete"));
