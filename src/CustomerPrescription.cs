@@ -106,10 +106,10 @@ public class CustomerPrescription : MonoBehaviour
 
         // GetInt returns 0 for a missing key, so the first failure stores 1.
         // EndOfDay.DisplayDayInfo sets this counter back to 0.
-        int dayProgress = PlayerPrefs.GetInt("user_failedOrder");
+        int failedOrders = PlayerPrefs.GetInt("user_failedOrder");
 
         // Increase the failed order count
-        PlayerPrefs.SetInt("user_failedOrder", dayProgress + 1);
+        PlayerPrefs.SetInt("user_failedOrder", failedOrders + 1);
     }
 
     /// <summary>
@@ -160,10 +160,10 @@ public class CustomerPrescription : MonoBehaviour
             customerInteractionPanel.SetActive(false);
         }
 
-        int dayProgress = PlayerPrefs.GetInt("user_completedOrder");
+        int completedOrders = PlayerPrefs.GetInt("user_completedOrder");
 
         // Increase the completed order count
-        PlayerPrefs.SetInt("user_completedOrder", dayProgress + 1);
+        PlayerPrefs.SetInt("user_completedOrder", completedOrders + 1);
 
     }
 
