@@ -399,6 +399,6 @@ public class CustomerPrescription : MonoBehaviour
 
     private void showFloatingCoins(){
         // Parented to this object so the floating text follows it.
-        GameObject FloatCoin = Instantiate(floatingTextCoins, transform.position, Quaternion.identity, transform);
+        Instantiate(floatingTextCoins, transform.position, Quaternion.identity, transform);
     }
 }
